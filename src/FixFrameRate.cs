@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class FixFrameRate : MonoBehaviour
+{
+    public int _targetFrameRate = 60;
+
+    private void Start()
+    {
+        Application.targetFrameRate = _targetFrameRate;
+    }
+}
