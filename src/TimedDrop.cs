@@ -2,11 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 
-public class MusicActivationEvent : UnityEngine.Events.UnityEvent<List<AudioSource>, List<AudioSource>, float>
-{
-
-}
-
 public class TimedDrop : MonoBehaviour
 {
     public bool _start;

@@ -1,0 +1,114 @@
+// Stand-in for the Unity engine (UnityEngine): application, input, screen, logging, JSON and the
+// attributes that the scripts carry.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+    public class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+    }
+    [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+
+    public interface ISerializationCallbackReceiver
+    {
+        void OnBeforeSerialize();
+        void OnAfterDeserialize();
+    }
+
+    public enum SystemLanguage { Chinese, ChineseSimplified, English, French, German, Italian, Japanese, Portuguese, Russian, Spanish, Unknown }
+
+    public static class Application
+    {
+        static string _dataPath;
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (_dataPath == null) _dataPath = Path.Combine(Path.GetTempPath(), "rhythm-platformer");
+                Directory.CreateDirectory(_dataPath);
+                return _dataPath;
+            }
+            set { _dataPath = value; }
+        }
+        public static SystemLanguage systemLanguage = SystemLanguage.English;
+        public static bool isMobilePlatform { get { return false; } }
+        public static int targetFrameRate = -1;
+        public static void Quit() { Engine.QuitRequested = true; }
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message) { Console.WriteLine(message); }
+        public static void LogWarning(object message) { Console.WriteLine(message); }
+        public static void LogError(object message) { Console.Error.WriteLine(message); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+    }
+
+    public static class JsonUtility
+    {
+        static readonly JsonSerializerOptions _options = new JsonSerializerOptions { IncludeFields = true };
+        public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), _options); }
+        public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, _options); }
+    }
+
+    public enum KeyCode
+    {
+        None, Backspace, Tab, Return, Escape, Space, Delete,
+        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow, DownArrow, RightArrow, LeftArrow,
+        LeftShift, RightShift, LeftControl, RightControl, LeftAlt, RightAlt,
+        Mouse0, Mouse1, Mouse2
+    }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>(), _last = new HashSet<KeyCode>();
+        public static Vector3 mousePosition;
+
+        public static void SetKey(KeyCode key, bool down) { if (down) _held.Add(key); else _held.Remove(key); }
+        public static bool GetKey(KeyCode key) { return _held.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return _held.Contains(key) && !_last.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return !_held.Contains(key) && _last.Contains(key); }
+        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
+        internal static void EndFrame() { _last.Clear(); _last.UnionWith(_held); }
+        internal static void Clear() { _held.Clear(); _last.Clear(); mousePosition = default(Vector3); }
+    }
+
+    public struct Resolution
+    {
+        public int width, height, refreshRate;
+        public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
+    }
+
+    public static class Screen
+    {
+        public static Resolution[] resolutions =
+        {
+            new Resolution { width = 1280, height = 720, refreshRate = 60 },
+            new Resolution { width = 1600, height = 900, refreshRate = 60 },
+            new Resolution { width = 1920, height = 1080, refreshRate = 60 },
+        };
+        public static Resolution currentResolution = resolutions[2];
+        public static bool fullScreen = true;
+        public static int width { get { return currentResolution.width; } }
+        public static int height { get { return currentResolution.height; } }
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            currentResolution = new Resolution { width = width, height = height, refreshRate = currentResolution.refreshRate };
+            fullScreen = fullscreen;
+        }
+    }
+}
