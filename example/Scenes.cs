@@ -257,7 +257,7 @@ public static class Scenes
         var creditsContent = Obj("Credits Content", creditsPanel.transform);
         creditsPanel._toActive = new[] { creditsContent };
         Label("Credits Title", creditsContent.transform, "", 0, 3, "Translation.Credits.DEV_AND_PUB_BY");
-        var creditsContainer = Add<CreditsContainer>("Credits Container", creditsContent.transform);
+        var creditsContainer = Add<CreditsContainer>("Credits Container", creditsPanel.transform);
         var entries = new List<OnPointer>();
         string[] people = { "Programming", "Music", "Art" };
         for (int i = 0; i < people.Length; i++)
@@ -265,6 +265,7 @@ public static class Scenes
             var entry = Button(people[i], creditsContainer.transform, -4, 1 - 1.5f * i, people[i].ToUpper(), null, op => op.CreditsButtonClick());
             entry._positions = new[] { Obj(people[i] + " Open", creditsContainer.transform, -2, 1 - 1.5f * i).transform };
             entry._toActive = new[] { Label(people[i] + " Names", entry.transform, "The " + people[i].ToLower() + " team", 4, 0).gameObject };
+            entry._toActive[0].SetActive(false);
             entries.Add(entry);
         }
         creditsContainer._credits = entries.ToArray();
@@ -341,6 +342,7 @@ public static class Scenes
         player.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 1.5f);
         player.GetComponent<Rigidbody2D>().gravityScale = 3;
         player.GetComponent<Rigidbody2D>().freezeRotation = true;
+        player._facingRight = true;
         player._speed = 10;
         player._jumpForce = 15;
         player._wallJumpForce = 12;

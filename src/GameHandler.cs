@@ -80,7 +80,7 @@ public class GameHandler : MonoBehaviour
         _playerData.levelBestTime = new float[Constants.LEVELCOUNT];
         _playerData.levelBestScore = new int[Constants.LEVELCOUNT];
 
-        _playerData.showCollectibles = false;
+        _playerData.showTimer = false;
         _playerData.showDeath = false;
         _playerData.showCollectibles = false;
 

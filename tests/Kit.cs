@@ -15,6 +15,8 @@ public static class Kit
         Translation.currentLanguage = AvailableLanguage.None;
         SteamManager.Language = "english";
         Application.systemLanguage = SystemLanguage.English;
+        Screen.fullScreen = true;
+        Screen.currentResolution = Screen.resolutions[2];
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
     }
 

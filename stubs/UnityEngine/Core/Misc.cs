@@ -59,7 +59,12 @@ namespace UnityEngine
     {
         static readonly JsonSerializerOptions _options = new JsonSerializerOptions { IncludeFields = true };
         public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), _options); }
-        public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, _options); }
+        public static T FromJson<T>(string json)
+        {
+            T result = JsonSerializer.Deserialize<T>(json, _options);
+            Engine.FillDefaults(result, typeof(T), 0);
+            return result;
+        }
     }
 
     public enum KeyCode
