@@ -209,6 +209,7 @@ public class RhythmTests
         Assert.Equal(2, Object.FindObjectsOfType<Animator>().Length);
         Engine.Run(50); // third beat: the mover has swapped ends and heads back
         Near(2, move.transform.position.x);
+        Near(2, ext.transform.localScale.x);
         Assert.Empty(Engine.Errors);
     }
 
@@ -307,7 +308,7 @@ public class RhythmTests
         Near(0, v.y * t - Physics.gravity.magnitude * t * t / 2);
         Near(0.6f, v.x / flight);
 
-        anim.SetTriggerOneFrame(anim.gameObject.AddComponent<PF>(), "Expulse");
+        anim.SetTriggerOneFrame(anim.gameObject.AddComponent<Text>(), "Expulse");
         Assert.True(anim.GetBool("Expulse"));
         Engine.Frame();
         Assert.False(anim.GetBool("Expulse"));
@@ -321,6 +322,7 @@ public class RhythmTests
         dict["c"] = 3;
         dict.OnAfterDeserialize();
         Assert.Equal(new Dictionary<string, int> { { "a", 1 }, { "b", 2 } }, dict);
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact] // G6 and L9's RythmTool: context-menu tools run from code (private ones by reflection, as the editor does)
@@ -372,7 +374,7 @@ public class RhythmTests
         Assert.Equal(layers, ev._toDisable);
 
         game.FindMusicSources();
-        Assert.Equal(Object.FindObjectsOfType<AudioSource>(), game._musicSources);
+        Assert.Equal(layers.Prepend(tool._audiopeer.audiosource), game._musicSources);
         Assert.Equal(3, game._isSourcePlaying.Length);
 
         Assert.Null(inputs._Actions);
