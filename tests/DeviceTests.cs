@@ -80,6 +80,8 @@ public class DeviceTests
         Engine.Frame();
         Near(new Vector2(0, 20), P._rb.velocity);
         Assert.Equal(10, bumper._bumpFx.emittedCount);
+        var sound = Source("SFX Bumper(Clone)");
+        Assert.True(sound.isPlaying && !Source("SFX Bumper").isPlaying);
 
         Engine.Run(10);
         Put(4, 3);
@@ -104,6 +106,8 @@ public class DeviceTests
         Assert.True(rythm._activated);
         Engine.Frame();
         Assert.Equal(20, P._rb.velocity.y, 3);
+        Engine.RunSeconds(sound.clip.length);
+        Assert.True(sound == null);
         Assert.Empty(Engine.Errors);
     }
 
