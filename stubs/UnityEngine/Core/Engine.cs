@@ -16,7 +16,6 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
         public static float deltaTime { get { return _inFixed ? fixedDeltaTime : _frameDelta; } }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static int frameCount { get; internal set; }
@@ -271,8 +270,7 @@ namespace UnityEngine
         {
             _timers.Add(new Timer { owner = mb, method = method, time = Time.time + time, repeat = repeat });
         }
-        internal static bool IsInvoking(MonoBehaviour mb, string method) { return _timers.Exists(t => t.owner == (object)mb && (method == null || t.method == method)); }
-        internal static void CancelInvoke(MonoBehaviour mb, string method) { _timers.RemoveAll(t => t.owner == (object)mb && (method == null || t.method == method)); }
+        internal static bool IsInvoking(MonoBehaviour mb, string method) { return _timers.Exists(t => t.owner == (object)mb && t.method == method); }
 
         static void RunTimers()
         {

@@ -50,7 +50,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine(message); }
         public static void LogError(object message) { Console.Error.WriteLine(message); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
@@ -85,8 +84,6 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool down) { if (down) _held.Add(key); else _held.Remove(key); }
         public static bool GetKey(KeyCode key) { return _held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return _held.Contains(key) && !_last.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !_held.Contains(key) && _last.Contains(key); }
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         internal static void EndFrame() { _last.Clear(); _last.UnionWith(_held); }
         internal static void Clear() { _held.Clear(); _last.Clear(); mousePosition = default(Vector3); }

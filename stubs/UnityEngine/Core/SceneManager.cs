@@ -11,18 +11,13 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get; internal set; }
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; }
-        public bool allowSceneActivation = true;
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public static class SceneManager
     {
         static readonly List<(string name, Action build)> _scenes = new List<(string, Action)>();
         static Scene _active = new Scene { buildIndex = -1 };
         static int _pending = -1;
-        static AsyncOperation _operation;
 
         public static void AddScene(int buildIndex, string name, Action build)
         {
@@ -31,7 +26,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static Scene GetActiveScene() { return _active; }
-        public static int sceneCountInBuildSettings { get { return _scenes.Count; } }
 
         public static void LoadScene(string sceneName) { LoadScene(IndexOf(sceneName)); }
         public static void LoadScene(int sceneBuildIndex)
@@ -44,7 +38,7 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
         {
             LoadScene(sceneBuildIndex);
-            return _operation = new AsyncOperation();
+            return new AsyncOperation();
         }
 
         static int IndexOf(string name) { return _scenes.FindIndex(s => s.name == name); }
@@ -59,7 +53,6 @@ namespace UnityEngine.SceneManagement
             Engine.BeginBuild();
             try { _scenes[index].build(); }
             finally { Engine.EndBuild(); }
-            if (_operation != null) { _operation.isDone = true; _operation = null; }
         }
 
         internal static void Clear() { _scenes.Clear(); _pending = -1; _active = new Scene { buildIndex = -1 }; }

@@ -27,11 +27,9 @@ namespace UnityEngine
             set { localRotation = _parent == null ? value : Inverse(_parent.rotation) * value; }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return _parent == null ? localScale : Mul(_parent.lossyScale, localScale); } }
         public Vector3 up { get { return rotation * new Vector3(0, 1, 0); } }
         public Vector3 right { get { return rotation * new Vector3(1, 0, 0); } }
-        public Vector3 forward { get { return rotation * new Vector3(0, 0, 1); } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Mul(lossyScale, p); }
         public Vector3 InverseTransformPoint(Vector3 p) { return Div(Inverse(rotation) * (p - position), lossyScale); }
