@@ -130,13 +130,44 @@ public class LevelTests
     [Fact]
     public void L6_DeathAndRespawn()
     {
-        var game = Play();
+        WallGroup walls = null; Piano piano = null; AudioSpecific specific = null;
+        Kit.Fresh(); Scenes.Register();
+        SceneManager.AddScene(1, "TUTORIAL", () =>
+        {
+            Scenes.Level(0);
+            walls = new GameObject("Walls").AddComponent<WallGroup>();
+            var wall = new GameObject("Wall").AddComponent<TweenMovement>();
+            wall.transform.SetParent(walls.transform);
+            wall._target = new GameObject("Target").transform;
+            wall._target.position = new Vector3(0, 9, 0);
+            wall._time = 2; walls._resetID = 1;
+            walls.Fill();
+            var key = Engine.Prefab("Key");
+            key.AddComponent<LineRenderer>(); key.AddComponent<BoxCollider2D>();
+            piano = new GameObject("Piano").AddComponent<Piano>();
+            piano._pianoKey = key; piano._keyCount = 2;
+            piano._audiopeer = Object.FindObjectOfType<AudioPeer>();
+            specific = new GameObject("Specific").AddComponent<AudioSpecific>();
+            specific.GetComponent<AudioSource>().clip = Scenes.BeatClip("Specific");
+            specific._restartOnDeath = true;
+            var player = Object.FindObjectOfType<CharacterController>();
+            player.OnDeath.AddListener(walls.Reset);
+            player.OnDeath.AddListener(piano.Reset);
+        });
+        SceneManager.LoadScene(1); Engine.RunSeconds(2.2f);
+        var game = GameManager._instance;
         var music = game._musicSources[0];
+        walls.StartMovement();
+        piano.OnAboveSampleValueReached();
+        specific._activated = true;
         Hold(KeyCode.RightArrow, () => game._deathCount > 0);
         Engine.Frame();
         Assert.InRange(Pos.x, 9.5f, 10.5f);
         Assert.Equal("x 1", game._deathUI.text);
         Assert.True(music.isPlaying && music.time < 0.1f);
+        Assert.InRange(walls._walls[0].transform.position.y, 0, 0.5f);
+        Assert.True(piano._keys.All(k => k.GetComponent<Collider2D>().enabled) && piano._keyIndex == 0);
+        Assert.False(specific._activated);
         GameHandler._instance._playerData.hardcoreMode = true;
         Hold(KeyCode.RightArrow, () => !game);
         Assert.Equal(0, GameManager._instance._deathCount);
