@@ -202,7 +202,7 @@ public static class Scenes
             Label(soundTypes[i] + " Label", s, "", -7, 3 - i, "Translation.Settings." + soundPaths[i]);
             var volume = slider.gameObject.AddComponent<VolumeSettings>();
             volume._slider = slider;
-            volume._mixer = GameHandler._instance ? GameHandler._instance._mixer : Object.FindObjectOfType<GameHandler>()._mixer;
+            volume._mixer = Object.FindObjectOfType<GameHandler>()._mixer;
             volume._soundType = soundTypes[i];
             slider.onValueChanged.AddListener(v => volume.SetVolume());
             if (firstVolume == null) firstVolume = volume;

@@ -39,13 +39,10 @@ namespace UnityEngine
         sealed class Voice { public AudioClip clip; public float scale; public double pos; }
         sealed class State { public bool playing, paused; public double pos; public readonly List<Voice> shots = new List<Voice>(); }
 
-        static readonly List<AudioSource> _all = new List<AudioSource>();
         readonly State _s = new State();
         float _volume = 1;
         public AudioClip clip;
         public bool loop, playOnAwake = true;
-
-        AudioSource() { _all.Add(this); }
 
         public float volume { get { return _volume; } set { _volume = Mathf.Clamp01(value); } }
         public bool isPlaying { get { return !_s.paused && (_s.playing || _s.shots.Count > 0); } }
@@ -76,8 +73,7 @@ namespace UnityEngine
 
         internal static void AdvanceAll(float unscaledDelta)
         {
-            _all.RemoveAll(a => a == null);
-            foreach (var a in _all.ToArray()) if (a.isActiveAndEnabled && !a._s.paused) a.Advance(unscaledDelta);
+            foreach (var a in FindObjectsOfType<AudioSource>()) if (a.enabled && !a._s.paused) a.Advance(unscaledDelta);
         }
 
         void Advance(float dt)
