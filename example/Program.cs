@@ -46,12 +46,13 @@ public static class Program
                     Engine.Frame();
                     break;
                 case "slider":
-                    Find<Slider>(string.Join(" ", words.Skip(1).SkipLast(1))).value = float.Parse(words[^1]);
+                    var slider = Find<Slider>(string.Join(" ", words.Skip(1).SkipLast(1)));
+                    if (slider != null) slider.value = float.Parse(words[^1]);
                     Engine.Frame();
                     break;
                 case "toggle":
                     var toggle = Find<Toggle>(rest);
-                    toggle.isOn = !toggle.isOn;
+                    if (toggle != null) toggle.isOn = !toggle.isOn;
                     Engine.Frame();
                     break;
                 case "wait": Engine.Run(int.Parse(words[1])); break;
