@@ -106,7 +106,7 @@ public static class Scenes
         pointer._cursorSprite = pointer.gameObject.AddComponent<SpriteRenderer>();
     }
 
-    static OnPointer Button(string name, Transform parent, float x, float y, string text, string path, UnityAction<OnPointer> click)
+    static OnPointer Button(string name, Transform parent, float x, float y, string text, string path, UnityAction<OnPointer> click, bool slide = false)
     {
         var button = Add<Button>(name, parent, x, y);
         var op = button.gameObject.AddComponent<OnPointer>();
@@ -116,9 +116,9 @@ public static class Scenes
         op._specificScale = new Vector3(1.4f, 1.4f, 1);
         op._text = Label(name + " Label", button.transform, text, 0, 0, path);
         op._positions = new[] { Obj(name + " Pos", button.transform, 0.5f, 0).transform };
-        op.OnPointerEnterActions.AddListener(op.StaticButtonAnimationEnter);
+        op.OnPointerEnterActions.AddListener(slide ? op.ButtonAnimationEnter : op.StaticButtonAnimationEnter);
         op.OnPointerEnterActions.AddListener(() => op.UISound("UI Hover"));
-        op.OnPointerExitActions.AddListener(op.StaticButtonAnimationExit);
+        op.OnPointerExitActions.AddListener(slide ? op.ButtonAnimationExit : op.StaticButtonAnimationExit);
         if (click != null) button.onClick.AddListener(() => { op.UISound("UI Click"); click(op); });
         return op;
     }
@@ -154,21 +154,11 @@ public static class Scenes
         neon._positions = new[] { Obj("Neon Up", null, 0, 3.5f).transform, Obj("Neon Out", null, 0, 20).transform };
 
         var main = Panel("Main Menu", OnPointer.MenuType.MainMenu, 0, -20);
-        var play = Button("Play", main.transform, 0, 1.5f, "", "Translation.Menu.PLAY", op => op.PlayClickAnimation());
-        var settings = Button("Settings", main.transform, 0, 0.5f, "", "Translation.Menu.SETTINGS", op => op.Settings());
-        var credits = Button("Credits", main.transform, 0, -0.5f, "", "Translation.Menu.CREDITS", op => op.Credits());
-        var quit = Button("Quit", main.transform, 0, -1.5f, "", "Translation.Menu.QUIT", op => op.QuitAnimation());
+        var play = Button("Play", main.transform, 0, 1.5f, "", "Translation.Menu.PLAY", op => op.PlayClickAnimation(), true);
+        var settings = Button("Settings", main.transform, 0, 0.5f, "", "Translation.Menu.SETTINGS", op => op.Settings(), true);
+        var credits = Button("Credits", main.transform, 0, -0.5f, "", "Translation.Menu.CREDITS", op => op.Credits(), true);
+        var quit = Button("Quit", main.transform, 0, -1.5f, "", "Translation.Menu.QUIT", op => op.QuitAnimation(), true);
         main._buttons = new[] { play._button, settings._button, credits._button, quit._button };
-        foreach (var op in new[] { play, settings, credits, quit })
-        {
-            op.OnPointerEnterActions.RemoveAllListeners();
-            op.OnPointerExitActions.RemoveAllListeners();
-            var item = op;
-            op.OnPointerEnterActions.AddListener(item.ButtonAnimationEnter);
-            op.OnPointerEnterActions.AddListener(() => item.UISound("UI Hover"));
-            op.OnPointerExitActions.AddListener(item.ButtonAnimationExit);
-        }
-
         var selection = Panel("Level Selection", OnPointer.MenuType.LevelSelection, 20, 0);
         var container = Add<LevelContainer>("Levels", selection.transform);
         container._shownPosition = Vector3.zero;

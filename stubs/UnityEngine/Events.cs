@@ -14,7 +14,6 @@ namespace UnityEngine.Events
     {
         internal List<Delegate> calls = new List<Delegate>();
 
-        public void RemoveAllListeners() { calls.Clear(); }
 
         internal virtual UnityEventBase CloneForInstantiate()
         {
