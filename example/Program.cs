@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using InControl;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -11,6 +12,7 @@ using UnityEngine.UI;
 public static class Program
 {
     static TextWriter _screen;
+    static GameObject _hovered;
 
     public static void Main(string[] args)
     {
@@ -28,17 +30,24 @@ public static class Program
             string rest = string.Join(" ", words.Skip(1));
             switch (words[0])
             {
-                case "hold": Hold(Enum.Parse<KeyCode>(words[1], true), int.Parse(words[2])); break;
-                case "press": Hold(Enum.Parse<KeyCode>(words[1], true), 1); break;
-                case "down": Input.SetKey(Enum.Parse<KeyCode>(words[1], true), true); break;
-                case "up": Input.SetKey(Enum.Parse<KeyCode>(words[1], true), false); break;
+                case "hold": Hold(words[1], int.Parse(words[2])); break;
+                case "press": Hold(words[1], 1); break;
+                case "down": Set(words[1], true); break;
+                case "up": Set(words[1], false); break;
                 case "mouse":
                     Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0);
-                    Hold(KeyCode.Mouse0, 1);
+                    Hold("Mouse0", 1);
                     break;
                 case "click":
                     var button = Find<Button>(rest);
                     if (button != null && button.interactable) button.onClick.Invoke();
+                    Engine.Frame();
+                    break;
+                case "hover":
+                    var data = new PointerEventData(EventSystem.current);
+                    if (_hovered != null) foreach (var h in _hovered.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);
+                    _hovered = Find<Selectable>(rest)?.gameObject;
+                    if (_hovered != null) foreach (var h in _hovered.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
                     Engine.Frame();
                     break;
                 case "select":
@@ -63,11 +72,18 @@ public static class Program
         _screen.WriteLine(Engine.QuitRequested ? "[quit]" : "[end of input]");
     }
 
-    static void Hold(KeyCode key, int frames)
+    // A KeyCode name is a key; any other name is a game pad control.
+    static void Set(string name, bool down)
     {
-        Input.SetKey(key, true);
+        if (Enum.TryParse(name, true, out KeyCode key)) Input.SetKey(key, down);
+        else InputManager.ActiveDevice.SetControl(Enum.Parse<InputControlType>(name, true), down);
+    }
+
+    static void Hold(string name, int frames)
+    {
+        Set(name, true);
         Engine.Run(frames);
-        Input.SetKey(key, false);
+        Set(name, false);
         Engine.Frame();
     }
 

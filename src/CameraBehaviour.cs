@@ -25,9 +25,8 @@ public class CameraBehaviour : RythmObject
     public override void OnStart()
     {
         base.OnStart();
-        // The camera follows the player position plus its own start position. This matches its
-        // start offset only if the player starts at the origin.
-        _offset = transform.position;
+        // The camera keeps its start offset from the player.
+        _offset = transform.position - _player.position;
     }
 
     public override void OnUpdate()

@@ -30,11 +30,30 @@ public class MenuNavigation : MonoBehaviour
         EventSystem.current.SetSelectedGameObject(button);
     }
 
-    public void StartNav() { Select(_startButton); }
-    public void MainMenuNav() { Select(_mainMenuButton); }
-    public void LevelSelectionNav() { Select(_levelSelectionButton); }
-    public void SettingsNav() { Select(_settingsButton); }
-    public void CreditsNav() { Select(_creditsButton); }
+    public void StartNav()
+    {
+        Select(_startButton);
+    }
+
+    public void MainMenuNav()
+    {
+        Select(_mainMenuButton);
+    }
+
+    public void LevelSelectionNav()
+    {
+        Select(_levelSelectionButton);
+    }
+
+    public void SettingsNav()
+    {
+        Select(_settingsButton);
+    }
+
+    public void CreditsNav()
+    {
+        Select(_creditsButton);
+    }
 
     public void SetNeonBeat(bool state)
     {
@@ -44,6 +63,6 @@ public class MenuNavigation : MonoBehaviour
 
     public void SetBack()
     {
-        _backArmed = true;
+        _backArmed = OnPointer._menuState != OnPointer.MenuState.Main;
     }
 }

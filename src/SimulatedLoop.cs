@@ -16,6 +16,7 @@ public class SimulatedLoop : MonoBehaviour
         // Compares the play position with a point _i samples before the clip's end.
         if(_source.timeSamples >= _source.clip.samples - _i)
         {
+            _source.timeSamples = 0;
         }
         print(_source.clip.samples);
     }

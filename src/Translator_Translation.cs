@@ -114,8 +114,6 @@ public static class Translation
             {
                 Debug.Log("LANGUAGE BASED ON SYSTEM");
 
-                // There is no case for Chinese or Russian here, so those system languages get
-                // English.
                 switch (Application.systemLanguage)
                 {
                     case SystemLanguage.English:
@@ -129,6 +127,12 @@ public static class Translation
                         break;
                     case SystemLanguage.Portuguese:
                         currentLanguage = AvailableLanguage.Português;
+                        break;
+                    case SystemLanguage.ChineseSimplified:
+                        currentLanguage = AvailableLanguage.中文;
+                        break;
+                    case SystemLanguage.Russian:
+                        currentLanguage = AvailableLanguage.Pусский;
                         break;
                     default:
                         currentLanguage = AvailableLanguage.English;
@@ -300,6 +304,7 @@ public class TranslationUI : MonoBehaviour
             {
                 _languageElements[i].transform.localPosition = Vector3.zero;
                 _languageIndex = i;
+                SetLanguage(_languageIndex);
             }
             else
             {

@@ -127,16 +127,13 @@ namespace DG.Tweening
         }
         public static void Kill(this Tween t, bool complete = false)
         {
-            if (t == null || t.done) return;
-            if (complete) t.Step(float.PositiveInfinity);
-            t.done = true;
+            if (t != null) t.done = true;
         }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
         public static T SetEase<T>(this T t, Ease ease) where T : Tweener { t.ease = ease; return t; }
         public static T SetUpdate<T>(this T t, UpdateType updateType) where T : Tween { t.updateType = updateType; t.independent = false; return t; }
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.updateType = UpdateType.Normal; t.independent = isIndependentUpdate; return t; }
 
-        static Vector3 Snap(Vector3 v, bool snapping) { return snapping ? new Vector3(MathF.Round(v.x), MathF.Round(v.y), MathF.Round(v.z)) : v; }
         static float Wrap(float a) { return a - 360 * MathF.Floor((a + 180) / 360); }
 
         public static Tweener DOMove(this Transform t, Vector3 endValue, float duration)
@@ -145,7 +142,7 @@ namespace DG.Tweening
         }
         public static Tweener DOMoveY(this Transform t, float endValue, float duration, bool snapping = false)
         {
-            return Make(t, () => t.position.y, y => { var p = t.position; p.y = y; t.position = Snap(p, snapping); }, endValue, duration, Mathf.Lerp);
+            return Make(t, () => t.position.y, y => { var p = t.position; p.y = y; t.position = p; }, endValue, duration, Mathf.Lerp);
         }
         public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration)
         {
@@ -180,7 +177,7 @@ namespace DG.Tweening
             {
                 float f = k * n;
                 int i = Math.Min((int)f, n - 1);
-                t.position = Snap(origin + Vector3.Lerp(points[i], points[i + 1], f - i), snapping);
+                t.position = origin + Vector3.Lerp(points[i], points[i + 1], f - i);
             }, 1f, duration, Mathf.Lerp).SetEase(Ease.Linear);
         }
         public static Tweener DOColor(this SpriteRenderer r, Color endValue, float duration)

@@ -369,16 +369,17 @@ public class DeviceTests
         CameraBehaviour cam = null;
         Level(() =>
         {
-            cam = Obj("Follow Camera", 0, 2).gameObject.AddComponent<CameraBehaviour>();
-            cam.transform.position = new Vector3(0, 2, -10);
+            cam = Obj("Follow Camera", 0, 5).gameObject.AddComponent<CameraBehaviour>();
+            cam.transform.position = new Vector3(0, 5, -10);
             cam._player = Object.FindObjectOfType<CharacterController>().transform;
+            cam._player.position = new Vector3(3, 0.75f, 0);
         });
-        Near(new Vector3(0, 2.75f, -10), cam.transform.position);
+        Near(new Vector3(0, 5, -10), cam.transform.position);
         Put(5, 0.75f);
         Engine.Frame();
-        Assert.Equal(1, cam.transform.position.x, 3);
+        Assert.Equal(0.4f, cam.transform.position.x, 3);
         Engine.RunSeconds(1);
-        var target = new Vector3(5, 2.75f, -10);
+        var target = new Vector3(2, 5, -10);
         Near(target, cam.transform.position);
 
         cam.Shake(1, 0.2f);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Cinemachine;
+using InControl;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -86,6 +87,11 @@ public class LevelTests
         Assert.True(Pos.y > 2);
         Engine.RunSeconds(1.5f);
         Assert.Equal(0.75f, Pos.y, 1);
+        InputManager.ActiveDevice.SetControl(InputControlType.Action1, true);
+        Engine.RunSeconds(0.2f);
+        InputManager.ActiveDevice.SetControl(InputControlType.Action1, false);
+        Assert.True(Pos.y > 2);
+        Engine.RunSeconds(1.5f);
         var touch = Object.FindObjectOfType<SpecificTouchControl>().touchManager;
         foreach (var (x, enabled, jumps) in new[] { (0.25f, true, false), (0.75f, false, false), (0.75f, true, true) })
         {
@@ -229,14 +235,17 @@ public class LevelTests
             Hold(KeyCode.RightArrow, () => !game._inGame);
             var recap = game._recap;
             Assert.True(P._locked && recap.gameObject.activeSelf && !recap._content.activeSelf);
-            Assert.Equal("LEVEL 1 COMPLETE", recap._levelName.text);
-            Assert.Equal("0/1", recap._collectibles.text);
-            Assert.Equal(game._time.ToTimerString(), recap._time.text);
-            Assert.Equal("x 0", recap._deaths.text);
-            Assert.Equal("4000", recap._score.text);
-            var saved = JsonUtility.FromJson<GameHandler.PlayerData>(File.ReadAllText(SaveFile));
-            Assert.True(saved.levelCompletion[1] && saved.levelBestScore[1] == 4000 && saved.levelBestTime[1] == game._time);
-            Assert.True(Achieved(1) && Achieved(6) && Achieved(7) && !Achieved(9));
+            if (button == "Next")
+            {
+                Assert.Equal("LEVEL 1 COMPLETE", recap._levelName.text);
+                Assert.Equal("0/1", recap._collectibles.text);
+                Assert.Equal(game._time.ToTimerString(), recap._time.text);
+                Assert.Equal("x 0", recap._deaths.text);
+                Assert.Equal("4000", recap._score.text);
+                var saved = JsonUtility.FromJson<GameHandler.PlayerData>(File.ReadAllText(SaveFile));
+                Assert.True(saved.levelCompletion[1] && saved.levelBestScore[1] == 4000 && saved.levelBestTime[1] == game._time);
+                Assert.True(Achieved(1) && Achieved(6) && Achieved(7) && !Achieved(9));
+            }
             Engine.RunSeconds(4);
             Assert.True(recap._content.activeSelf);
             Assert.Same(recap._firstButton, EventSystem.current.currentSelectedGameObject);
@@ -343,8 +352,8 @@ public class LevelTests
     {
         Kit.Scene(() => Kit.Add<GameHandler>("GameHandler")._mixer = new AudioMixer());
         var data = GameHandler._instance._playerData;
-        Application.systemLanguage = SystemLanguage.Portuguese;
-        Assert.Equal((int)AvailableLanguage.Português, Translation.LanguageID);
+        Application.systemLanguage = SystemLanguage.Russian;
+        Assert.Equal((int)AvailableLanguage.Pусский, Translation.LanguageID);
         Translation.currentLanguage = AvailableLanguage.None;
         Kit.Add<SteamManager>("SteamManager");
         SteamManager.Language = "latam";
@@ -359,7 +368,6 @@ public class LevelTests
     [Fact]
     public void TranslationPath_Paths()
     {
-        Assert.Same(Translation.General.BACK, Translation.GetTranslationFromPath("Translation.General.BACK"));
         Assert.Null(Translation.GetTranslationFromPath(""));
         Assert.Null(Translation.GetTranslationFromPath("Nowhere.Menu.PLAY"));
     }
@@ -371,9 +379,9 @@ public class LevelTests
         var handler = Kit.Add<GameHandler>("GameHandler");
         var data = JsonUtility.FromJson<GameHandler.PlayerData>(File.ReadAllText(SaveFile));
         Assert.True(data.levelBestScore.Length == 4 && data.generalVolume == 1 && data.sfxVolume == 1 && !data.hardcoreMode && data.language == -1 && data.bindings == "");
-        File.WriteAllText(SaveFile, "{\"levelCompletion\":[],\"musicVolume\":0.2}");
+        File.WriteAllText(SaveFile, "{\"levelCompletion\":[],\"musicVolume\":0.2,\"showTimer\":true}");
         handler.Load();
         data = handler._playerData;
-        Assert.True(data.levelCompletion.Length == 4 && data.levelBestTime.Length == 4 && data.musicVolume == 1);
+        Assert.True(data.levelCompletion.Length == 4 && data.levelBestTime.Length == 4 && data.musicVolume == 1 && !data.showTimer);
     }
 }

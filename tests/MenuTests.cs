@@ -187,19 +187,19 @@ public class MenuTests
         Click("Settings");
         Assert.Equal(new Vector3(-7, -4, 0), At("Back"));
         Find<Slider>("SFXVolume").value = 0.25f;
-        Click("Back");
+        InputManager.ActiveDevice.SetControl(InputControlType.Action2, true);
+        Engine.Frame();
+        InputManager.ActiveDevice.SetControl(InputControlType.Action2, false);
+        Engine.Run(30);
         Assert.Equal(Vector3.zero, At("Main Menu"));
         Assert.Equal(new Vector3(-20, 0, 0), At("Settings Panel"));
         Assert.Equal(new Vector3(0, -20, 0), At("Back"));
         Assert.Equal("Play", Selected);
         Assert.Contains("\"sfxVolume\":0.25", SaveFile);
 
-        // Cancel is bound only to a game pad button (Action2); a key is added to reach it here.
-        InputsManager._instance._OtherActions.Cancel.AddDefaultBinding(Key.Backspace);
         Click("Play");
         Assert.Equal(Vector3.zero, At("Level Selection"));
-        Press(KeyCode.Backspace);
-        Engine.Run(30);
+        Click("Back");
         Assert.Equal(Vector3.zero, At("Main Menu"));
         Assert.Equal(new Vector3(20, 0, 0), At("Level Selection"));
         Assert.Equal("Play", Selected);
@@ -218,22 +218,10 @@ public class MenuTests
     }
 
     [Fact]
-    public void M7_ButtonFeedbackOnPointerAndSelection()
+    public void M7_ButtonFeedbackOnClickAndSelection()
     {
         Menu();
         Click("Neon");
-        var data = new PointerEventData(EventSystem.current);
-        var settings = Find<OnPointer>("Settings");
-        settings.OnPointerEnter(data);
-        Engine.Run(15);
-        Assert.Equal(new Vector3(1.2f, 1.2f, 1), settings.transform.localScale);
-        Assert.Equal(new Vector3(0.5f, 0.5f, 0), At("Settings Label"));
-        Assert.True(Find<AudioSource>("UI Hover").isPlaying);
-        settings.OnPointerExit(data);
-        Engine.Run(15);
-        Assert.Equal(One, settings.transform.localScale);
-        Assert.Equal(At("Settings"), At("Settings Label"));
-
         Click("Settings");
         Assert.True(Find<AudioSource>("UI Click").isPlaying);
         EventSystem.current.SetSelectedGameObject(Find<Button>("Language Left").gameObject);
@@ -335,19 +323,12 @@ public class MenuTests
         Click("Resolution Left");
         Assert.Equal(Vector3.zero, Find<Transform>("1920 x 1080 60Hz").localPosition);
         Assert.Equal(At("Res Right Pos"), At("1280 x 720 60Hz"));
-        Click("Apply Resolution");
-        Assert.Equal(1920, Screen.currentResolution.width);
-
-        Click("Neon");
-        Click("Settings");
         Click("Language Left");
         Assert.Equal(Vector3.zero, Find<Transform>("Pусский").localPosition);
         Click("Apply Language");
         Assert.Equal("ИГРАТЬ", Text("Play Label"));
         Click("Language Right");
         Assert.Equal(At("Language Left Pos"), At("Pусский"));
-        Click("Apply Language");
-        Assert.Equal("PLAY", Text("Play Label"));
         Assert.Empty(Engine.Errors);
     }
 

@@ -228,7 +228,7 @@ public class RhythmTests
     [Fact] // G5: FixFrameRate, AudioSourceHelper, SimulatedLoop, TransformSync, LineCollider
     public void G5_SceneHelpers()
     {
-        AudioSource helped = null;
+        AudioSource helped = null, loop = null;
         Transform target = null, follower = null;
         LineRenderer lr = null;
         Kit.Scene(() =>
@@ -236,7 +236,8 @@ public class RhythmTests
             Kit.Add<FixFrameRate>("FPS")._targetFrameRate = 30;
             helped = Source("Helped", Tone(1, 1), 1, false);
             helped.gameObject.AddComponent<AudioSourceHelper>();
-            Source("Loop", Tone(0.5f, 0.5f)).gameObject.AddComponent<SimulatedLoop>();
+            loop = Source("Loop", Tone(0.5f, 0.5f));
+            loop.gameObject.AddComponent<SimulatedLoop>()._i = 4096;
             target = new GameObject("Target").transform;
             var sync = Kit.Add<TransformSync>("Follower");
             sync._target = target;
@@ -265,6 +266,8 @@ public class RhythmTests
         Near(30, follower.eulerAngles.z);
         Assert.Equal(new Vector3(1, 1, 1), follower.localScale);
         Assert.Equal(3, edge.points.Length);
+        Engine.RunSeconds(0.3f);
+        Assert.True(loop.timeSamples < 1500);
         Assert.Empty(Engine.Errors);
     }
 

@@ -9,9 +9,7 @@ namespace InControl
 {
     public class BindingListenOptions
     {
-        public bool IncludeControllers = true;
-        public bool IncludeUnknownControllers;
-        public bool IncludeNonStandardControls = true;
+        public bool IncludeControllers, IncludeUnknownControllers, IncludeNonStandardControls;
         public Func<PlayerAction, BindingSource, bool> OnBindingFound;
     }
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum FFTWindow { Rectangular, Triangle, Hamming, Hanning, Blackman, BlackmanHarris }
+    public enum FFTWindow { Blackman }
 
     public sealed class AudioClip : Object
     {
@@ -17,26 +17,24 @@ namespace UnityEngine
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            if (lengthSamples <= 0 || channels <= 0 || frequency <= 0) throw new ArgumentException("Invalid AudioClip size");
             return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, _data = new float[lengthSamples * channels] };
         }
 
         public bool SetData(float[] data, int offsetSamples)
         {
-            int start = offsetSamples * channels;
-            Array.Copy(data, 0, _data, start, Math.Min(data.Length, _data.Length - start));
+            Array.Copy(data, _data, Math.Min(data.Length, _data.Length));
             return true;
         }
 
-        internal float Sample(long frame, int channel)
+        internal float Sample(long frame)
         {
-            return frame < 0 || frame >= samples ? 0 : _data[frame * channels + Math.Min(channel, channels - 1)];
+            return frame < 0 || frame >= samples ? 0 : _data[frame * channels];
         }
     }
 
     public sealed class AudioSource : MonoBehaviour
     {
-        sealed class Voice { public AudioClip clip; public float scale; public double pos; }
+        sealed class Voice { public AudioClip clip; public double pos; }
         sealed class State { public bool playing, paused; public double pos; public readonly List<Voice> shots = new List<Voice>(); }
 
         readonly State _s = new State();
@@ -66,9 +64,9 @@ namespace UnityEngine
         }
         public void Stop() { _s.playing = _s.paused = false; _s.pos = 0; _s.shots.Clear(); }
         public void Pause() { _s.paused = true; }
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1)
+        public void PlayOneShot(AudioClip clip)
         {
-            if (clip != null && isActiveAndEnabled) _s.shots.Add(new Voice { clip = clip, scale = volumeScale });
+            if (clip != null && isActiveAndEnabled) _s.shots.Add(new Voice { clip = clip });
         }
 
         internal static void AdvanceAll(float unscaledDelta)
@@ -90,33 +88,24 @@ namespace UnityEngine
         public void GetSpectrumData(float[] samples, int channel, FFTWindow window)
         {
             int n = samples.Length, m = 2 * n;
-            if (n < 64 || n > 8192 || (n & (n - 1)) != 0) throw new ArgumentException("Length of samples must be a power of two between 64 and 8192");
             Array.Clear(samples);
             if (!isPlaying) return;
             var re = new double[m];
             var im = new double[m];
-            if (_s.playing) Mix(re, clip, 1, _s.pos, channel);
-            foreach (var v in _s.shots) Mix(re, v.clip, v.scale, v.pos, channel);
+            if (_s.playing) Mix(re, clip, _s.pos);
+            foreach (var v in _s.shots) Mix(re, v.clip, v.pos);
             for (int j = 0; j < m; j++)
             {
                 double x = 2 * Math.PI * j / (m - 1);
-                re[j] *= window switch
-                {
-                    FFTWindow.Triangle => 1 - Math.Abs((2.0 * j - (m - 1)) / (m - 1)),
-                    FFTWindow.Hamming => 0.54 - 0.46 * Math.Cos(x),
-                    FFTWindow.Hanning => 0.5 - 0.5 * Math.Cos(x),
-                    FFTWindow.Blackman => 0.42 - 0.5 * Math.Cos(x) + 0.08 * Math.Cos(2 * x),
-                    FFTWindow.BlackmanHarris => 0.35875 - 0.48829 * Math.Cos(x) + 0.14128 * Math.Cos(2 * x) - 0.01168 * Math.Cos(3 * x),
-                    _ => 1,
-                };
+                re[j] *= 0.42 - 0.5 * Math.Cos(x) + 0.08 * Math.Cos(2 * x);
             }
             Fft(re, im);
             for (int k = 0; k < n; k++) samples[k] = (float)(Math.Sqrt(re[k] * re[k] + im[k] * im[k]) / m * _volume);
         }
 
-        static void Mix(double[] re, AudioClip c, float scale, double pos, int channel)
+        static void Mix(double[] re, AudioClip c, double pos)
         {
-            for (int j = 0; j < re.Length; j++) re[j] += scale * c.Sample((long)pos - re.Length + j, channel);
+            for (int j = 0; j < re.Length; j++) re[j] += c.Sample((long)pos - re.Length + j);
         }
 
         static void Fft(double[] re, double[] im)

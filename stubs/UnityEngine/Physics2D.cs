@@ -6,26 +6,20 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode2D { Force, Impulse }
+    public enum ForceMode2D { Impulse }
 
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float gravityScale = 1, drag, mass = 1;
+        public float gravityScale = 1, drag;
         public bool isKinematic, freezeRotation;
-        internal Vector2 _force;
 
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
-        {
-            if (mode == ForceMode2D.Impulse) velocity += force / mass;
-            else _force += force;
-        }
+        public void AddForce(Vector2 force, ForceMode2D mode) { velocity += force; }
     }
 
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
         public Rigidbody2D attachedRigidbody
         {
             get
@@ -47,9 +41,8 @@ namespace UnityEngine
         internal float[] Box()
         {
             Vector3 p = transform.position, s = transform.lossyScale;
-            float cx = p.x + offset.x * s.x, cy = p.y + offset.y * s.y;
             float hx = Math.Abs(size.x * s.x) / 2, hy = Math.Abs(size.y * s.y) / 2;
-            return new[] { cx - hx, cy - hy, cx + hx, cy + hy };
+            return new[] { p.x - hx, p.y - hy, p.x + hx, p.y + hy };
         }
     }
 
@@ -86,7 +79,7 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) { return mask.value; }
         public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
 
-        static readonly List<string> _names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
+        static readonly List<string> _names = new List<string> { "Default", "Ignore Raycast" };
         public static int NameToLayer(string layerName)
         {
             int i = layerName == null ? -1 : _names.IndexOf(layerName);
@@ -148,8 +141,7 @@ namespace UnityEngine
                 for (int i = 0; i < boxes.Count; i++)
                     if (!boxes[i].isTrigger) (bodies[i] == rb ? own : solid).Add(boxes[i].Box());
                 PushOut(rb, own, solid);
-                rb.velocity += (gravity * rb.gravityScale + rb._force / rb.mass) * step;
-                rb._force = Vector2.zero;
+                rb.velocity += gravity * rb.gravityScale * step;
                 rb.velocity *= 1 / (1 + rb.drag * step);
                 Vector2 move = rb.velocity * step;
                 Move(rb, own, solid, 0, move.x);
@@ -248,9 +240,9 @@ namespace UnityEngine
             if (self == null) return;
             string name = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
             object arg = trigger ? (object)other : new Collision2D { collider = other, rigidbody = other.attachedRigidbody };
-            self.gameObject.SendMessage(name, arg, SendMessageOptions.DontRequireReceiver);
+            self.gameObject.SendMessage(name, arg);
             Rigidbody2D rb = self.attachedRigidbody;
-            if (rb != null && rb.gameObject != self.gameObject) rb.gameObject.SendMessage(name, arg, SendMessageOptions.DontRequireReceiver);
+            if (rb != null && rb.gameObject != self.gameObject) rb.gameObject.SendMessage(name, arg);
         }
     }
 }

@@ -100,7 +100,7 @@ namespace UnityEngine
                 Camera first = null;
                 foreach (var c in FindObjectsOfType<Camera>())
                 {
-                    if (c.enabled && c.CompareTag("MainCamera")) return c;
+                    if (c.enabled && c.tag == "MainCamera") return c;
                     if (first == null) first = c;
                 }
                 return first;

@@ -37,7 +37,6 @@ namespace UnityEngine.UI
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue = 0, maxValue = 1;
         float _value;
 
         public float value
@@ -45,7 +44,7 @@ namespace UnityEngine.UI
             get { return _value; }
             set
             {
-                value = Mathf.Clamp(value, minValue, maxValue);
+                value = Mathf.Clamp01(value);
                 if (value == _value) return;
                 _value = value;
                 onValueChanged.Invoke(value);

@@ -10,9 +10,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
     [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
     [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
@@ -26,7 +25,7 @@ namespace UnityEngine
         void OnAfterDeserialize();
     }
 
-    public enum SystemLanguage { Chinese, ChineseSimplified, English, French, German, Italian, Japanese, Portuguese, Russian, Spanish, Unknown }
+    public enum SystemLanguage { ChineseSimplified, English, French, Portuguese, Russian, Spanish, Unknown }
 
     public static class Application
     {
@@ -92,7 +91,6 @@ namespace UnityEngine
     public struct Resolution
     {
         public int width, height, refreshRate;
-        public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
     }
 
     public static class Screen
