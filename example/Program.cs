@@ -12,7 +12,6 @@ using UnityEngine.UI;
 public static class Program
 {
     static TextWriter _screen;
-    static GameObject _hovered;
 
     public static void Main(string[] args)
     {
@@ -44,10 +43,7 @@ public static class Program
                     Engine.Frame();
                     break;
                 case "hover":
-                    var data = new PointerEventData(EventSystem.current);
-                    if (_hovered != null) foreach (var h in _hovered.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);
-                    _hovered = Find<Selectable>(rest)?.gameObject;
-                    if (_hovered != null) foreach (var h in _hovered.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
+                    EventSystem.current.SetHovered(Find<Selectable>(rest)?.gameObject);
                     Engine.Frame();
                     break;
                 case "select":

@@ -45,7 +45,7 @@ namespace InControl
         public DeviceBindingSource(InputControlType control) { this.control = control; }
 
         public override string Name => control.ToString();
-        internal override bool Read(bool down) => down ? InputManager.ActiveDevice.WasPressed(control) : InputManager.ActiveDevice.IsPressed(control);
+        internal override bool Read(bool down) => down ? InputManager.ActiveDevice.controls.Down(control) : InputManager.ActiveDevice.controls.Held(control);
         internal override string Save() => "D:" + control;
     }
 }

@@ -1,4 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine.EventSystems): the current EventSystem, selection and the handler interfaces.
+// Stand-in for the Unity engine (UnityEngine.EventSystems): the current EventSystem, selection, the pointer over an object and the handler interfaces.
+using System;
+
 namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler { }
@@ -21,6 +23,7 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
         public GameObject currentSelectedGameObject { get; private set; }
+        GameObject _hovered;
 
         void OnEnable() { current = this; }
 
@@ -30,17 +33,24 @@ namespace UnityEngine.EventSystems
             var old = currentSelectedGameObject;
             currentSelectedGameObject = selected;
             var data = new BaseEventData(this);
-            if (old != null)
-                foreach (var h in old.GetComponents<IDeselectHandler>())
-                    if (Live(h)) h.OnDeselect(data);
-            if (selected != null)
-                foreach (var h in selected.GetComponents<ISelectHandler>())
-                    if (Live(h)) h.OnSelect(data);
+            Send<IDeselectHandler>(old, h => h.OnDeselect(data));
+            Send<ISelectHandler>(selected, h => h.OnSelect(data));
         }
 
-        static bool Live(object handler)
+        // The pointer leaves the object last hovered and enters this one, as the input module tells it.
+        public void SetHovered(GameObject hovered)
         {
-            return !(handler is Behaviour b) || b.isActiveAndEnabled;
+            var data = new PointerEventData(this);
+            Send<IPointerExitHandler>(_hovered, h => h.OnPointerExit(data));
+            _hovered = hovered;
+            Send<IPointerEnterHandler>(hovered, h => h.OnPointerEnter(data));
+        }
+
+        static void Send<T>(GameObject target, Action<T> call)
+        {
+            if (target == null) return;
+            foreach (var h in target.GetComponents<T>())
+                if (!(h is Behaviour b) || b.isActiveAndEnabled) call(h);
         }
     }
 }

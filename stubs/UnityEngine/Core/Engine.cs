@@ -77,7 +77,7 @@ namespace UnityEngine
             Broadcast("LateUpdate");
             RunCoroutines(true);
             Input.EndFrame();
-            InControl.InputManager.ActiveDevice.EndFrame();
+            InControl.InputManager.ActiveDevice.controls.EndFrame();
         }
 
         public static void Reset()
@@ -87,7 +87,7 @@ namespace UnityEngine
             _building = 0; _fixedAccumulator = 0; QuitRequested = false;
             Time.timeScale = 1; Time.time = Time.unscaledTime = 0; Time.frameCount = 0;
             Input.Clear();
-            InControl.InputManager.ActiveDevice.Clear();
+            InControl.InputManager.ActiveDevice.controls.Clear();
             SceneManager.Clear();
         }
 

@@ -75,17 +75,29 @@ namespace UnityEngine
         Mouse0, Mouse1, Mouse2
     }
 
+    // The buttons (keys, game pad controls) held now, and those held when the last frame ended.
+    internal sealed class Buttons<T>
+    {
+        readonly HashSet<T> _held = new HashSet<T>(), _last = new HashSet<T>();
+
+        public void Set(T button, bool down) { if (down) _held.Add(button); else _held.Remove(button); }
+        public bool Held(T button) { return _held.Contains(button); }
+        public bool Down(T button) { return _held.Contains(button) && !_last.Contains(button); }
+        public void EndFrame() { _last.Clear(); _last.UnionWith(_held); }
+        public void Clear() { _held.Clear(); _last.Clear(); }
+    }
+
     public static class Input
     {
-        static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>(), _last = new HashSet<KeyCode>();
+        static readonly Buttons<KeyCode> _keys = new Buttons<KeyCode>();
         public static Vector3 mousePosition;
 
-        public static void SetKey(KeyCode key, bool down) { if (down) _held.Add(key); else _held.Remove(key); }
-        public static bool GetKey(KeyCode key) { return _held.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return _held.Contains(key) && !_last.Contains(key); }
+        public static void SetKey(KeyCode key, bool down) { _keys.Set(key, down); }
+        public static bool GetKey(KeyCode key) { return _keys.Held(key); }
+        public static bool GetKeyDown(KeyCode key) { return _keys.Down(key); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        internal static void EndFrame() { _last.Clear(); _last.UnionWith(_held); }
-        internal static void Clear() { _held.Clear(); _last.Clear(); mousePosition = default(Vector3); }
+        internal static void EndFrame() { _keys.EndFrame(); }
+        internal static void Clear() { _keys.Clear(); mousePosition = default(Vector3); }
     }
 
     public struct Resolution
