@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Cinemachine;
 using UnityEngine;
 using Xunit;
@@ -50,7 +49,7 @@ public class DeviceTests
         Assert.True(Vector3.Distance(want, got) < tol, want + " != " + got);
     }
 
-    static AudioSource Source(string name) { return Object.FindObjectsOfType<AudioSource>().First(s => s.name == name); }
+    static AudioSource Source(string name) { return Kit.Find<AudioSource>(name); }
 
     static void RunUntil(Func<bool> done, int frames = 300)
     {

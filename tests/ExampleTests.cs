@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Kit;
 
 // The start: the example program played from typed input, as the README runs it.
 public class ExampleTests
@@ -47,17 +47,15 @@ public class ExampleTests
         Assert.EndsWith("[quit]" + Environment.NewLine, after);
     }
 
-    static T Named<T>(string name) where T : Component => UnityEngine.Object.FindObjectsOfType<T>().First(c => c.name == name);
-
     [Fact]
     public void M7_HoverScalesAndSlidesAButtonThenRestoresIt()
     {
         Play(null, "click Neon\nwait 30\nhover Quit\nwait 15");
-        Assert.Equal(new Vector3(1.2f, 1.2f, 1), Named<Transform>("Quit").localScale);
-        Assert.Equal(new Vector3(0.5f, -1.5f, 0), Named<Transform>("Quit Label").position);
-        Assert.True(Named<AudioSource>("UI Hover").isPlaying);
+        Assert.Equal(new Vector3(1.2f, 1.2f, 1), Find<Transform>("Quit").localScale);
+        Assert.Equal(new Vector3(0.5f, -1.5f, 0), Find<Transform>("Quit Label").position);
+        Assert.True(Find<AudioSource>("UI Hover").isPlaying);
         Play(null, "click Neon\nwait 30\nhover Quit\nwait 15\nhover Play\nwait 15");
-        Assert.Equal(new Vector3(1, 1, 1), Named<Transform>("Quit").localScale);
-        Assert.Equal(new Vector3(0, -1.5f, 0), Named<Transform>("Quit Label").position);
+        Assert.Equal(new Vector3(1, 1, 1), Find<Transform>("Quit").localScale);
+        Assert.Equal(new Vector3(0, -1.5f, 0), Find<Transform>("Quit Label").position);
     }
 }

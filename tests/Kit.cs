@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -27,6 +28,10 @@ public static class Kit
         SceneManager.LoadScene(0);
         Engine.Frame();
     }
+
+    public static T Find<T>(string name) where T : Component => UnityEngine.Object.FindObjectsOfType<T>().First(c => c.name == name);
+
+    public static void Press(KeyCode key) { Input.SetKey(key, true); Engine.Frame(); Input.SetKey(key, false); Engine.Frame(); }
 
     public static T Add<T>(string name, Transform parent = null) where T : Component
     {

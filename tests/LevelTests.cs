@@ -11,6 +11,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Kit;
 
 // Level jobs L1-L3, L5-L7, L10, L11, the whole-game jobs G1-G3, then the rules they rest on.
 public class LevelTests
@@ -29,9 +30,7 @@ public class LevelTests
 
     static void Hold(KeyCode key, Func<bool> done) { Input.SetKey(key, true); Until(done); Input.SetKey(key, false); }
 
-    static void Press(KeyCode key) { Input.SetKey(key, true); Engine.Frame(); Input.SetKey(key, false); Engine.Frame(); }
-
-    static void Click(string name) { Object.FindObjectsOfType<Button>().First(b => b.name == name).onClick.Invoke(); }
+    static void Click(string name) { Find<Button>(name).onClick.Invoke(); }
 
     static bool Achieved(int id) { SteamUserStats.GetAchievement("achievement_0" + id, out bool a); return a; }
 
@@ -299,7 +298,7 @@ public class LevelTests
     public void G3_Language()
     {
         Kit.Fresh(); SteamManager.Language = "french"; Scenes.Register(); SceneManager.LoadScene(0); Engine.Frame();
-        var play = Object.FindObjectsOfType<Text>().First(t => t.name == "Play Label");
+        var play = Find<Text>("Play Label");
         Assert.Equal("JOUER", play.text);
         Translation.SetCurrentLanguage(AvailableLanguage.Español);
         Assert.Equal("JUGAR", play.text);

@@ -6,6 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Kit;
 
 // The menu scene as the example builds it, driven as the example's Program does.
 public class MenuTests
@@ -20,13 +21,11 @@ public class MenuTests
         Engine.Run(10);
     }
 
-    static T Find<T>(string name) where T : Component => Object.FindObjectsOfType<T>().First(c => c.name == name);
     static Vector3 At(string name) => Find<Transform>(name).position;
     static void Click(string name) { Find<Button>(name).onClick.Invoke(); Engine.Run(30); }
     static string Selected => EventSystem.current.currentSelectedGameObject.name;
     static string Text(string name) => Find<Text>(name).text;
     static GameHandler.PlayerData Data => GameHandler._instance._playerData;
-    static void Press(KeyCode key) { Input.SetKey(key, true); Engine.Frame(); Input.SetKey(key, false); Engine.Run(2); }
     static string SaveFile => File.ReadAllText(Application.persistentDataPath + "/saveFile.json");
 
     [Fact]

@@ -8,6 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Kit;
 
 // L8 music layers, L9 rhythm, G5 small parts, G6 context-menu tools, then the audio rules they rest on.
 public class RhythmTests
@@ -65,8 +66,6 @@ public class RhythmTests
     }
 
     static void Near(float want, float got, float tol = 0.01f) { Assert.InRange(got, want - tol, want + tol); }
-
-    static void Tap(KeyCode key) { Input.SetKey(key, true); Engine.Frame(); Input.SetKey(key, false); Engine.Frame(); }
 
     [Fact] // L8: trigger events fan into GameManager.ActivateMusic; DisableAllMusic fades all and calls back
     public void L8_MusicLayers()
@@ -218,10 +217,10 @@ public class RhythmTests
     {
         Kit.Scene(() => Kit.Add<LoadSceneOnClick>("Splash").delay = 0.1f);
         SceneManager.AddScene(1, "TUTORIAL", () => { });
-        Tap(KeyCode.Mouse0);
+        Press(KeyCode.Mouse0);
         Assert.Equal("Test", SceneManager.GetActiveScene().name);
         Engine.Run(5);
-        Tap(KeyCode.Mouse0);
+        Press(KeyCode.Mouse0);
         Assert.Equal("TUTORIAL", SceneManager.GetActiveScene().name);
     }
 
@@ -283,10 +282,10 @@ public class RhythmTests
         });
         Func<int[]> shown = () => pf.parts.Select((p, i) => p.activeSelf ? i : -1).Where(i => i >= 0).ToArray();
         Assert.Equal(new[] { 1 }, shown());
-        Tap(KeyCode.RightArrow);
-        Tap(KeyCode.RightArrow);
+        Press(KeyCode.RightArrow);
+        Press(KeyCode.RightArrow);
         Assert.Equal(new[] { 0 }, shown());
-        Tap(KeyCode.LeftArrow);
+        Press(KeyCode.LeftArrow);
         Assert.Equal(new[] { 2 }, shown());
     }
 
