@@ -103,8 +103,9 @@ public class AudioPeer : MonoBehaviour
             _AmplitudeHighest = _CurrentAmplitude;
         }
         // Dividing by the loudest sum seen so far keeps _Amplitude within 0..1.
-        _Amplitude = _CurrentAmplitude / _AmplitudeHighest;
-        _AmplitudeBuffer = _CurrentAmplitudeBuffer / _AmplitudeHighest;
+        // Before anything is heard the loudest sum is 0, and so is the amplitude.
+        _Amplitude = _AmplitudeHighest > 0 ? _CurrentAmplitude / _AmplitudeHighest : 0;
+        _AmplitudeBuffer = _AmplitudeHighest > 0 ? _CurrentAmplitudeBuffer / _AmplitudeHighest : 0;
     }
 
     void CreateAudioBands()
@@ -116,8 +117,9 @@ public class AudioPeer : MonoBehaviour
             {
                 freqBandHighest[i] = freqBand[i];
             }
-            audioBand[i] = (freqBand[i] / freqBandHighest[i]);
-            audioBandBuffer[i] = (bandBuffer[i] / freqBandHighest[i]);
+            // A band that has had no energy yet has a peak of 0 and reads 0.
+            audioBand[i] = freqBandHighest[i] > 0 ? (freqBand[i] / freqBandHighest[i]) : 0;
+            audioBandBuffer[i] = freqBandHighest[i] > 0 ? (bandBuffer[i] / freqBandHighest[i]) : 0;
         }
     }
 

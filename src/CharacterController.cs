@@ -308,7 +308,7 @@ public class CharacterController : MonoBehaviour
     {
         if (!_locked)
         {
-            if (Grounded() && _slopeAngle <= _jumpAngleLimit && !_onRope)
+            if (Grounded() && Mathf.Abs(_slopeAngle) <= _jumpAngleLimit && !_onRope)
             {
                 Jump();
             }
@@ -657,7 +657,7 @@ public class CharacterController : MonoBehaviour
             _wallOnRight = Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y + _raycastOriginValue),
                                   Vector2.right, _actualExtents + 0.3f, _wallSlideLayer);
 
-            if (_wallOnLeft || (_wallOnRight && !Grounded() && _currentWallSlideCd <= 0))
+            if ((_wallOnLeft || _wallOnRight) && !Grounded() && _currentWallSlideCd <= 0)
             {
                 if (!_wallSliding)
                 {

@@ -95,7 +95,7 @@ public class GameManager : MonoBehaviour
         _respawnPosition = CharacterController.instance.transform.position;
         CharacterController.instance._locked = true;
 
-        _timeUI.text = string.Format("{0}:{1:00}<size=30>.{2}</size>", ((int)_time / 60), ((int)_time % 60), (((int)(_time * 100) % 100)));
+        _timeUI.text = string.Format("{0}:{1:00}<size=30>.{2:00}</size>", ((int)_time / 60), ((int)_time % 60), (((int)(_time * 100) % 100)));
         _deathUI.text = "x " + _deathCount;
         if (GameHandler._instance)
         {
@@ -187,7 +187,8 @@ public class GameManager : MonoBehaviour
             SetMusicPauseTo(true);
             SetScoreUI(true);
             _pauseButton.SetActive(false);
-            Pointer._instance.Enable();
+            if (Pointer._instance)
+                Pointer._instance.Enable();
             _continue.Select();
         }
         else
@@ -197,7 +198,8 @@ public class GameManager : MonoBehaviour
             SetScoreUI(false);
             if (_usePauseButton)
                 _pauseButton.SetActive(true);
-            Pointer._instance.Disable();
+            if (Pointer._instance)
+                Pointer._instance.Disable();
             EventSystem.current.SetSelectedGameObject(null);
             Save();
         }
@@ -267,6 +269,8 @@ public class GameManager : MonoBehaviour
         if (GameHandler._instance)
             SetUpHandler();
         StartCoroutine(DisplayENDUI());
+        if (!GameHandler._instance)
+            return;
         GameHandler._instance.UnlockSteamAchievement(_levelProperties._steamAchievementID);
         if (_levelID > 0)
         {

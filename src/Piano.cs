@@ -74,7 +74,7 @@ public class Piano : RythmObject
             .Append(_renderer.material.DOColor(new Color(color.r, color.g, color.b, 0), "_TintColor", 1));
 
         _sequences[_keyIndex].Play();
-        if (_keyIndex < _keys.Length - 1)
+        if (_keyIndex < _keys.Length)
         {
             _keyIndex++;
         }

@@ -10,7 +10,9 @@ public class RythmRotate : RythmObject
 
     public override void OnAboveSampleValueReached()
     {
-        if(transform.eulerAngles.z % _rotation <= 0.001)
+        // The angle read back can fall just short of a whole step, so a remainder near either end counts.
+        float _rest = transform.eulerAngles.z % _rotation;
+        if(_rest <= 0.001 || _rotation - _rest <= 0.001)
         {
             _rythmFx.startLifetime = _time;
             _rythmFx.Emit(1);

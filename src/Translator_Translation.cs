@@ -146,7 +146,7 @@ public static class Translation
     /// <summary>
     /// Splits the path on dots, e.g. "Translation.Menu.PLAY" becomes [Translation, Menu, PLAY]. The
     /// first part names a type, the middle parts name nested types, and the last part names a
-    /// static field. An empty path returns null.
+    /// static field. An empty or unknown path returns null.
     /// </summary>
     public static TranslationElement GetTranslationFromPath(string name)
     {
@@ -178,12 +178,15 @@ public static class Translation
             for (int i = 1; i < result.Count - 1; i++)
             {
                 // Each nested class is resolved one level at a time.
-                startType = startType.GetNestedType(result[i]);
+                startType = startType?.GetNestedType(result[i]);
             }
 
-            var field = startType.GetField(result[result.Count - 1]);
+            var field = startType?.GetField(result[result.Count - 1]);
             if (field == null)
+            {
                 Debug.LogError("Property not found");
+                return null;
+            }
 
             // The fields are static, so the object passed here is ignored.
             return (TranslationElement)field.GetValue(new object());
@@ -387,7 +390,7 @@ public class Translator : MonoBehaviour
     {
         // _content is kept even without a Text component, so the context-menu test still shows the
         // result in the Inspector.
-        _content = Translation.GetTranslationFromPath(_path).VALUE(_upperCase);
+        _content = Translation.GetTranslationFromPath(_path)?.VALUE(_upperCase);
         if (_text)
             _text.text = _content;
     }

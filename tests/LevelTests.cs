@@ -102,13 +102,14 @@ public class LevelTests
             Engine.RunSeconds(1.5f);
         }
         Hold(KeyCode.A, () => Pos.x < -6.5f);
+        Assert.False(P._wallSliding); // on the ground beside the wall
         Input.SetKey(KeyCode.A, true);
         Press(KeyCode.Space);
         Engine.RunSeconds(0.2f);
         Input.SetKey(KeyCode.A, false);
         Assert.True(P._wallSliding && Pos.y > 1.5f);
         Press(KeyCode.Space);
-        Assert.True(P._wallJumpInputLock > 0 && P._rb.velocity.x > 0 && P._rb.velocity.y > 0);
+        Assert.True(P._wallJumpInputLock > 0 && P._rb.velocity.x > 0 && P._rb.velocity.y > 0 && !P._wallSliding);
         Engine.RunSeconds(3);
         P.transform.position = new Vector3(0, 80, 0);
         Until(() => P._superFall);

@@ -144,7 +144,7 @@ public class RhythmTests
             move._time = 0.1f;
             move._swapDistance = 0.1f;
             rot = Beat<RythmRotate>("Rotor", peer);
-            rot._rotation = 90;
+            rot._rotation = 15; // reads back as 14.999999
             rot._time = 0.1f;
             rot._rythmFx = Kit.Add<ParticleSystem>("Rotor FX");
             ext = Beat<RythmExtensible>("Stretch", peer);
@@ -183,7 +183,7 @@ public class RhythmTests
         Engine.Run(10); // t = 0.3 s, in the tone
         Assert.True(col.GetComponent<Collider2D>().enabled);
         Near(2, move.transform.position.x);
-        Near(90, rot.transform.eulerAngles.z);
+        Near(15, rot.transform.eulerAngles.z);
         Assert.Equal(1, rot._rythmFx.emittedCount);
         Near(2, ext.transform.localScale.x);
         Assert.Equal(3, icon._particleSystems[0].emittedCount);
@@ -201,6 +201,7 @@ public class RhythmTests
         Engine.Run(25); // t = 1.3 s, second beat at about 1.02 s
         Assert.False(col.GetComponent<Collider2D>().enabled);
         Near(4, move.transform.position.x);
+        Near(30, rot.transform.eulerAngles.z);
         Near(1, ext.transform.localScale.x);
         Assert.Equal(6, icon._particleSystems[0].emittedCount);
         Assert.False(piano._keys[1].GetComponent<Collider2D>().enabled);
@@ -485,12 +486,17 @@ public class RhythmTests
         Assert.Empty(Engine.Errors);
     }
 
-    [Fact] // AudioPeer on a 40 Hz sine: band 1 is the loudest, normalised to 1 by its peak; half volume halves it; muted clears
+    [Fact] // AudioPeer on a 40 Hz sine: band 1 is the loudest, normalised to 1 by its peak; half volume halves it; muted clears; silence reads 0
     public void AudioPeer_BandsAndNormalisation()
     {
-        AudioPeer peer = null;
-        Kit.Scene(() => peer = Source("Music", Tone(1, 1)).gameObject.AddComponent<AudioPeer>());
+        AudioPeer peer = null, silent = null;
+        Kit.Scene(() =>
+        {
+            peer = Source("Music", Tone(1, 1)).gameObject.AddComponent<AudioPeer>();
+            silent = Source("Silent", Tone(1, 0)).gameObject.AddComponent<AudioPeer>();
+        });
         Engine.Run(10);
+        Assert.All(silent.audioBand.Concat(silent.audioBandBuffer).Append(silent._Amplitude).Append(silent._AmplitudeBuffer), x => Assert.Equal(0, x));
         Assert.Equal(1, Array.IndexOf(peer.freqBand, peer.freqBand.Max()));
         Near(1, peer.audioBand[1]);
         float full = peer._Amplitude; // the band sum over the loudest sum seen, here the onset
