@@ -246,7 +246,7 @@ public class CharacterController : MonoBehaviour
             transform.eulerAngles = new Vector3(0, 0, -_slopeAngle);
             _movementAngle = new Vector3(0, 0, -_slopeAngle);
 
-            _rb.drag = CHARACTER_LENGHT;
+            _rb.drag = 1.5f;
 
             if(_wallJumpInputLock > 0f)
             {
@@ -270,7 +270,7 @@ public class CharacterController : MonoBehaviour
         {
             if(_rb.drag == 0)
             {
-                _rb.drag = CHARACTER_LENGHT;
+                _rb.drag = 1.5f;
             }
 
             _wallJumpInputLock = 0f;
@@ -345,7 +345,7 @@ public class CharacterController : MonoBehaviour
     public void Accelerate()
     {
         _acceleration = true;
-        GameObject fx = Instantiate(_accelerationFX,transform.position, Quaternion.identity,transform);
+        Instantiate(_accelerationFX,transform.position, Quaternion.identity,transform);
     }
 
     private void Fall()
@@ -358,7 +358,7 @@ public class CharacterController : MonoBehaviour
         }
         else if(!_wallSliding)
         {
-            _drag = CHARACTER_LENGHT;
+            _drag = 1.5f;
         }
 
         if(_rb.velocity.y <= _superFallVelocity && !_superFall)
@@ -379,7 +379,7 @@ public class CharacterController : MonoBehaviour
 
     private void SuperLanding()
     {
-        GameObject fx = Instantiate(_superLandingFX, transform.position + new Vector3(0, -0.75f,0), Quaternion.identity);
+        Instantiate(_superLandingFX, transform.position + new Vector3(0, -0.75f,0), Quaternion.identity);
         _superLandingInputLock = 0.2f;
 
         CameraManager._instance.ShakeActualCam(0.2f, 10, 0, 90);
@@ -460,9 +460,9 @@ public class CharacterController : MonoBehaviour
         _inputX = 0;
         AudioManager.instance.PlaySound("SFX WallJump");
         _rb.velocity = Vector2.zero;
-        _rb.drag = CHARACTER_LENGHT;
+        _rb.drag = 1.5f;
         _rb.AddForce(new Vector2(_direction * _wallJumpForce, _wallJumpForce), ForceMode2D.Impulse);
-        GameObject wallJumpFx = Instantiate(_wallJumpFX, transform.position, Quaternion.identity);
+        Instantiate(_wallJumpFX, transform.position, Quaternion.identity);
         _wallJumpInputLock = 2f;
         _wallSlideInputLock = 0f;
         transform.DORotate(transform.eulerAngles + Vector3.forward * -90 * _direction, 0.3f).Play();
@@ -478,14 +478,14 @@ public class CharacterController : MonoBehaviour
         _Rope.Drop();
         _onRope = false;
         _rb.freezeRotation = true;
-        _rb.drag = CHARACTER_LENGHT;
-        GameObject fx = Instantiate(_ropePickFX, transform.position,transform.rotation, transform);
+        _rb.drag = 1.5f;
+        Instantiate(_ropePickFX, transform.position,transform.rotation, transform);
     }
 
     private void RopeJump()
     {
         DropRope();
-        Vector2 force = new Vector2(_direction, CHARACTER_LENGHT) * _onRopeJumpForce;
+        Vector2 force = new Vector2(_direction, 1.5f) * _onRopeJumpForce;
 
         if(Mathf.Abs(_inputX) <= 0.1f)
         {
@@ -541,12 +541,8 @@ public class CharacterController : MonoBehaviour
 
     private void GroundCheck()
     {
-        float _raycastOriginValue = -0.75f;
+        float _raycastOriginValue = -CHARACTER_LENGHT / 2;
         bool _slopeCalculationExecuted = false;
-
-        float _actualExtents = Mathf.Lerp(CHARACTER_LENGHT / 2, Mathf.Sqrt(CHARACTER_LENGHT * CHARACTER_LENGHT / 4 + CHARACTER_LENGHT * CHARACTER_LENGHT / 4), (transform.eulerAngles.z / 45) % 2);
-
-
 
         for (int i = 0; i <= 4; i++)
         {
@@ -640,7 +636,7 @@ public class CharacterController : MonoBehaviour
 
     private void WallSlide()
     {
-        float _raycastOriginValue = -0.75f;
+        float _raycastOriginValue = -CHARACTER_LENGHT / 2;
 
         float _actualExtents = Mathf.Lerp(CHARACTER_LENGHT / 2, Mathf.Sqrt(CHARACTER_LENGHT * CHARACTER_LENGHT / 4 + CHARACTER_LENGHT * CHARACTER_LENGHT / 4), (transform.eulerAngles.z / 45) % 2);
 
@@ -672,7 +668,7 @@ public class CharacterController : MonoBehaviour
                 }
                 else
                 {
-                    _rb.drag = CHARACTER_LENGHT;
+                    _rb.drag = 1.5f;
                 }
 
                 RaycastHit2D _wallHit = _wallOnLeft;
@@ -710,7 +706,7 @@ public class CharacterController : MonoBehaviour
 
     private void OnWallSlideExit()
     {
-        _rb.drag = CHARACTER_LENGHT;
+        _rb.drag = 1.5f;
         _wallSlideInputLock = 0f;
     }
 
@@ -748,14 +744,14 @@ public class CharacterController : MonoBehaviour
 
             _collider.enabled = false;
 
-            GameObject fx = Instantiate(_deathFX, transform.position, Quaternion.identity);
+            Instantiate(_deathFX, transform.position, Quaternion.identity);
 
             AudioManager.instance.PlaySound("SFX Death");
             _rb.velocity = Vector2.zero;
             transform.position = GameManager._instance._respawnPosition;
 
             _collider.enabled = true;
-            GameObject respawnFx = Instantiate(_respawnFX, transform.position, Quaternion.identity, transform);
+            Instantiate(_respawnFX, transform.position, Quaternion.identity, transform);
 
 
             CameraManager._instance.ChangeView(0);
@@ -783,7 +779,7 @@ public class CharacterController : MonoBehaviour
             transform.DOMoveY(transform.position.y - _groundHit.distance + 0.75f, 0.05f).SetEase(Ease.OutExpo).Play().OnComplete(()=> 
             {
                 Destroy(fx);
-                GameObject fx2 = Instantiate(_victory2FX, transform.position + new Vector3(0, -0.75f,0), Quaternion.identity);
+                Instantiate(_victory2FX, transform.position + new Vector3(0, -0.75f,0), Quaternion.identity);
 
                 CameraManager._instance.ShakeActualCam(0.2f, 10, 0, 90);
                 StartCoroutine(InputsManager._instance.Vibrate(0.75f, 0.2f));

@@ -27,7 +27,7 @@ public class Collectible : RythmObject
 
     public override void OnAboveSampleValueReached()
     {
-        GameObject fx = Instantiate(_OnBeatFx, transform.position, Quaternion.identity);
+        Instantiate(_OnBeatFx, transform.position, Quaternion.identity);
 
         _sprite.transform.DOScale(new Vector2(0.3f, 0.3f), 0.2f).Play();
         _sprite.transform.DORotate(new Vector3(0, 0, Random.Range(-45, 45)), 0.2f).Play().OnComplete(()=> 
@@ -53,7 +53,7 @@ public class Collectible : RythmObject
 
     private void Pick()
     {
-        GameObject fx = Instantiate(_OnPickedFx, transform.position, Quaternion.identity);
+        Instantiate(_OnPickedFx, transform.position, Quaternion.identity);
         AudioManager.instance.PlaySound("SFX Bonus");
 
 

@@ -27,12 +27,10 @@ public class ParamSprite : MonoBehaviour
         if (useBuffer)
         {
             transform.localScale = new Vector3(transform.localScale.x, Mathf.Clamp((_audiopeer.bandBuffer[band] * scaleMultiplier),0,maxScale) + startscale, transform.localScale.z);
-            Color color = new Color(_audiopeer.audioBandBuffer[band], _audiopeer.audioBandBuffer[band], _audiopeer.audioBandBuffer[band]);
         }
         if (!useBuffer)
         {
             transform.localScale = new Vector3(transform.localScale.x, _audiopeer.freqBand[band] * scaleMultiplier + startscale, transform.localScale.z);
-            Color color = new Color(_audiopeer.audioBand[band], _audiopeer.audioBand[band], _audiopeer.audioBand[band]);
         }
     }
 }
