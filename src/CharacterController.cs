@@ -402,23 +402,23 @@ public class CharacterController : MonoBehaviour
 
 
 
-        float _speed = 0;
+        float _currentSpeed = 0;
         if (_acceleration && !_onRope)
         {
-            _speed = _highSpeed;
+            _currentSpeed = _highSpeed;
         }
         else
         {
-            _speed = this._speed;
+            _currentSpeed = _speed;
         }
 
-        Vector3 _force = new Vector3(_inputX * _speed, 0) * Time.deltaTime;
+        Vector3 _force = new Vector3(_inputX * _currentSpeed, 0) * Time.deltaTime;
 
         if (Grounded())
         {
             Vector3 _newForce = new Vector3(_inputX, 0, 0);
             _newForce = Quaternion.AngleAxis(-_slopeAngle, Vector3.forward) * _newForce;
-            _force = _newForce * _speed * Time.deltaTime;
+            _force = _newForce * _currentSpeed * Time.deltaTime;
         }
 
         transform.position += _force;

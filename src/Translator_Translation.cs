@@ -316,7 +316,7 @@ public class TranslationUI : MonoBehaviour
         }
     }
 
-    public void PlaceResolutionElements(bool right)
+    public void PlaceLanguageElements(bool right)
     {
         for (int i = 0; i < _languageElements.Count; i++)
         {
@@ -345,14 +345,14 @@ public class TranslationUI : MonoBehaviour
         _languageIndex--;
         if (_languageIndex < 0)
             _languageIndex = _languageElements.Count - 1;
-        PlaceResolutionElements(false);
+        PlaceLanguageElements(false);
     }
     public void Right()
     {
         _languageIndex++;
         if (_languageIndex >= _languageElements.Count)
             _languageIndex = 0;
-        PlaceResolutionElements(true);
+        PlaceLanguageElements(true);
     }
 
     public void SetLanguage(int index)

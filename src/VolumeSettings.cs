@@ -8,7 +8,7 @@ public class VolumeSettings : MonoBehaviour
     public AudioMixer _mixer;
     public string _soundType;
     public bool _done;
-    public float a;
+    public float _mixerVolume;
     void Awake()
     {
         var volume = 1f;
@@ -23,7 +23,7 @@ public class VolumeSettings : MonoBehaviour
     }
     void Update()
     {
-        _mixer.GetFloat(_soundType, out a);
+        _mixer.GetFloat(_soundType, out _mixerVolume);
     }
 
     public void SetVolume(){
