@@ -531,7 +531,6 @@ public class CharacterController : MonoBehaviour
         _wallJumpTrail.SetActive(false);
 
         _trailEmission.enabled = false;
-        _trailEmission.enabled = false;
         _highSpeedTrailEmission.enabled = false;
         _wallSlideTrailEmission.enabled = false;
 

@@ -398,11 +398,11 @@ public class OnPointer : RythmObject, IPointerEnterHandler, IPointerExitHandler,
         SettingsExit();
         DisableBack();
         Pointer._instance.Disable();
-        DOTween.To(() => { return _neon._source.volume; }, x => { _neon._source.volume = x; }, 0, 0.5f).Play();
+        DOTween.To(() => _neon._source.volume, x => _neon._source.volume = x, 0, 0.5f).Play();
         _neon.transform.DOMove(_neon._positions[1].position, 0.2f).Play().OnComplete(() =>
         {
             string toLoad = _level._sceneToLoad;
-            if (toLoad == "TUTORIAL" && (Application.isMobilePlatform))
+            if (toLoad == "TUTORIAL" && Application.isMobilePlatform)
             {
                 toLoad = "Mobile Tutorial Video";
             }
@@ -432,7 +432,7 @@ public class OnPointer : RythmObject, IPointerEnterHandler, IPointerExitHandler,
         SettingsExit();
         DisableBack();
         Pointer._instance.Disable();
-        DOTween.To(() => { return _neon._source.volume; }, x => { _neon._source.volume = x; }, 0, 0.5f).Play();
+        DOTween.To(() => _neon._source.volume, x => _neon._source.volume = x, 0, 0.5f).Play();
 
         _neon.transform.DOMove(_neon._positions[1].position, 0.2f).Play().OnComplete(() =>
         {

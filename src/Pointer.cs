@@ -22,7 +22,7 @@ public class Pointer : MonoBehaviour
 
     private void Awake()
     {
-        if (_instance == null && _instance != this)
+        if (_instance == null)
         {
             _instance = this;
         }

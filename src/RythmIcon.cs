@@ -17,7 +17,7 @@ public class RythmIcon : RythmObject
 
     private void Awake()
     {
-        if (_instance == null && _instance != this)
+        if (_instance == null)
         {
             _instance = this;
         }

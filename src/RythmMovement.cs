@@ -56,12 +56,12 @@ public class RythmMovement : RythmObject
                 if (_steps > 1)
                 {
                     transform.DOMove(transform.position + (_target.position - _startPos.position).normalized * (Vector3.Distance(_target.position, _startPos.position) / _steps),
-                    _time).SetUpdate(UpdateType.Fixed).Play().OnComplete(() => { _isMoving = false; ; });
+                    _time).SetUpdate(UpdateType.Fixed).Play().OnComplete(() => { _isMoving = false; });
                 }
                 else
                 {
                     transform.DOMove(_target.position,
-                    _time).Play().OnComplete(() => { _isMoving = false; ; });
+                    _time).Play().OnComplete(() => { _isMoving = false; });
                 }
             }
         }

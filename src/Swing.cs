@@ -32,7 +32,7 @@ public class Swing : MonoBehaviour
 
     public void Drop()
     {
-        if (_grip.enabled == true)
+        if (_grip.enabled)
         {
             CharacterController.instance._Rope = null;
             _grip.connectedBody = null;

@@ -41,7 +41,7 @@ public class WagonTranslate : MonoBehaviour
             _travelTime = _baseSource.clip.length - _baseSource.time;
         }
 
-        if (_travelTime < _limit && _wagon._end == false)
+        if (_travelTime < _limit && !_wagon._end)
         {
             _wagon.Close();
             
@@ -57,7 +57,7 @@ public class WagonTranslate : MonoBehaviour
     {
         if (!_activated)
         {
-            _travelTime = this._baseSource.clip.length - this._baseSource.time;
+            _travelTime = _baseSource.clip.length - _baseSource.time;
         }
 
         if (_pathID + 1 < _lineEditor._points.Count)
